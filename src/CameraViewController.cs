@@ -1,0 +1,27 @@
+using UnityEngine;
+
+
+
+[System.Serializable]
+public class CameraViewController : MonoBehaviour {
+
+public GameObject MainCamera;
+
+public void Start () {
+
+	MainCamera.camera.enabled = true;
+
+}
+
+public void Update () {
+
+	// Key 2 orbits the first object tagged Enemy, key 1 the Player.
+	if(Input.GetKeyDown("2")){
+		MainCamera.GetComponent<MouseOrbit>().target = GameObject.FindWithTag("Enemy").transform;
+	}
+	else if(Input.GetKeyDown("1")){
+		MainCamera.GetComponent<MouseOrbit>().target = GameObject.FindWithTag("Player").transform;
+	}
+
+}
+}
