@@ -181,8 +181,7 @@ namespace UnityEngine {
 				break;
 			case "gizmos":
 				Gizmos.drawn.Clear();
-				foreach (MonoBehaviour behaviour in Find(words[1]).components.OfType<MonoBehaviour>())
-					Invoke(behaviour, "OnDrawGizmosSelected", null);
+				Find(words[1]).SendMessage("OnDrawGizmosSelected", null, SendMessageOptions.DontRequireReceiver);
 				Out.WriteLine(string.Join(Environment.NewLine, Gizmos.drawn));
 				break;
 			default:

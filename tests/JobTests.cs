@@ -76,6 +76,13 @@ public class JobTests {
 			Make("Wall", 0, 5, typeof(Collider));
 	});
 
+	void SightLevel (bool wall) => Host.Load(() => {
+		Enemy(0, 5, Player(0, 0));
+		Make("Post", 0, 8, typeof(AutoWayPoint));
+		if (wall)
+			Make("Wall", 0, 2.5f, typeof(Collider)).layer = 8;
+	});
+
 	[Fact]
 	public void EnemyPatrolsFromTheClosestWaypointToTheOneMostInFront () {
 		PatrolLevel(false);
@@ -95,10 +102,7 @@ public class JobTests {
 
 	[Fact]
 	public void EnemyThatSeesThePlayerClosesInFacesItAndStrikes () {
-		Host.Load(() => {
-			Enemy(0, 5, Player(0, 0));
-			Make("Post", 0, 8, typeof(AutoWayPoint));
-		});
+		SightLevel(false);
 		Run("frames 200");
 		AI ai = Get<AI>("Enemy");
 		Assert.InRange(Vector3.Distance(At("Enemy"), At("Player")), 1.1f, 1.2f);
@@ -109,11 +113,7 @@ public class JobTests {
 
 	[Fact]
 	public void ALayer8ColliderOnTheLineHidesThePlayer () {
-		Host.Load(() => {
-			Enemy(0, 5, Player(0, 0));
-			Make("Post", 0, 8, typeof(AutoWayPoint));
-			Make("Wall", 0, 2.5f, typeof(Collider)).layer = 8;
-		});
+		SightLevel(true);
 		Run("frames 100");
 		Assert.True(Get<AI>("Enemy").InRange);
 		Assert.False(Get<AI>("Enemy").IsAttacking);
@@ -123,10 +123,7 @@ public class JobTests {
 
 	[Fact]
 	public void EnemySearchesWhereItLastSawThePlayerThenPatrols () {
-		Host.Load(() => {
-			Enemy(0, 5, Player(0, 0));
-			Make("Post", 0, 8, typeof(AutoWayPoint));
-		});
+		SightLevel(false);
 		Run("frames 200", "move Player 0 0 -100", "frames 50");
 		Assert.True(At("Enemy").magnitude < 0.5f);
 		Run("frames 50");
