@@ -64,7 +64,7 @@ public class AI : MonoBehaviour {
 	/// </summary>
 	public bool CanSeeTarget () 
 	{	
-		if (Vector3.Distance(transform.position, target.position) > agroRange) 
+		if (target == null || Vector3.Distance(transform.position, target.position) > agroRange) 
 		{
 			InRange = false;
 			CanSee = false;
@@ -77,8 +77,8 @@ public class AI : MonoBehaviour {
 			
 			if (Physics.Linecast(transform.position, target.transform.position, out hit, layerMask))
 			{
-				CanSee = true;
-				return hit.transform == target;
+				CanSee = hit.transform == target;
+				return CanSee;
 			}
 			else
 			{

@@ -17,7 +17,9 @@ public void Update () {
 
 	// Key 2 orbits the first object tagged Enemy, key 1 the Player.
 	if(Input.GetKeyDown("2")){
-		MainCamera.GetComponent<MouseOrbit>().target = GameObject.FindWithTag("Enemy").transform;
+		GameObject enemy = GameObject.FindWithTag("Enemy");
+		if (enemy)
+			MainCamera.GetComponent<MouseOrbit>().target = enemy.transform;
 	}
 	else if(Input.GetKeyDown("1")){
 		MainCamera.GetComponent<MouseOrbit>().target = GameObject.FindWithTag("Player").transform;

@@ -109,6 +109,10 @@ public class JobTests {
 		Assert.True(ai.InRange && ai.CanSee && ai.IsAttacking);
 		Assert.True(Get<Receiver>("Player").damage > 0);
 		Assert.Equal(objects["Enemy"].transform, Get<Receiver>("Player").attacker);
+		// A target that is gone mid-attack ends the attack, and the enemy patrols on.
+		ai.target = null;
+		Assert.DoesNotContain("Exception", Run("frames 300"));
+		Assert.True(At("Enemy").z > 6);
 	}
 
 	[Fact]
