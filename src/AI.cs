@@ -23,7 +23,7 @@ public class AI : MonoBehaviour {
 	/// </summary>
 	public int layerMask = 1 << 8;
 	
-	private float lastShot = 10f*-1;
+	private float lastShot = -10f;
 	
 	public void Start()
 	{
@@ -93,8 +93,7 @@ public class AI : MonoBehaviour {
 		
 		while(true)
 		{
-			bool seeTarget = CanSeeTarget ();
-			if (seeTarget)
+			if (CanSeeTarget ())
 			{
 				if (target == null) break;
 				float distance = Vector3.Distance(transform.position, target.position);

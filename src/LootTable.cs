@@ -59,11 +59,10 @@ public class LootTable
 		// The table is built in Start, so NewLootContent must not run before this. Index i takes
 		// name i and iconTexture(i+1), so both lists must stay twenty long and in the same order.
 		this.lootArray = new InventoryItem[20];
-		for (int index = 0; index < UnityScript.Lang.Extensions.get_length(this.lootArray); index++)
+		for (int index = 0; index < this.lootArray.Length; index++)
 		{
-			InventoryItem[] items = this.lootArray;
 			// Each slot has to exist before the name and icon assignments below write into it.
-			items[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(items, index)] = new InventoryItem();
+			this.lootArray[index] = new InventoryItem();
 		}
 		this.lootArray[0].itemName = "Axe";
 		this.lootArray[1].itemName = "Belt";
@@ -117,14 +116,10 @@ public class LootTable
 	{
 		// The integer overload of Random.Range excludes its upper bound, so the count is 1 to 5.
 		InventoryItem[] content = new InventoryItem[UnityEngine.Random.Range(1, 6)];
-		for (int index = 0; index < UnityScript.Lang.Extensions.get_length(content); index++)
+		for (int index = 0; index < content.Length; index++)
 		{
-			InventoryItem item = new InventoryItem();
-			InventoryItem[] items = this.lootArray;
-			// Range(0, 20) yields 0 to 19, which covers every valid index. The item created on the
-			// line above is replaced by the table entry.
-			item = items[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(items, UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(this.lootArray)))];
-			content[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(content, index)] = item;
+			// Range(0, 20) yields 0 to 19, which covers every valid index.
+			content[index] = this.lootArray[UnityEngine.Random.Range(0, this.lootArray.Length)];
 		}
 		return content;
 	}

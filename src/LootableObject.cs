@@ -28,7 +28,7 @@ public class LootableObject
 		this.clicked = false;
 		// Takes the first LootTable found in the scene. If there is none, this only writes a log
 		// line.
-		this.lootTable = ((LootTable)UnityEngine.Object.FindObjectOfType(typeof(LootTable)));
+		this.lootTable = (LootTable)UnityEngine.Object.FindObjectOfType(typeof(LootTable));
 		if (!this.lootTable)
 		{
 			UnityEngine.Debug.Log("InventoryLootableItem.Start(): No link to LootTable");
@@ -41,13 +41,12 @@ public class LootableObject
 	/// </summary>
 	public void OnMouseDown()
 	{
-		LootableObject lootable = this;
-		float distance = UnityEngine.Vector3.Distance(this.transform.position, lootable.FindClosestPlayer().transform.position);
+		float distance = UnityEngine.Vector3.Distance(this.transform.position, this.FindClosestPlayer().transform.position);
 		if (distance > this.lootRadius)
 		{
 			return;
 		}
-		lootable.Loot();
+		this.Loot();
 	}
 
 	/// <summary>
@@ -56,14 +55,11 @@ public class LootableObject
 	/// </summary>
 	public UnityEngine.GameObject FindClosestPlayer()
 	{
-		UnityEngine.GameObject[] ennemies = null;
-		ennemies = UnityEngine.GameObject.FindGameObjectsWithTag("Player");
+		UnityEngine.GameObject[] players = UnityEngine.GameObject.FindGameObjectsWithTag("Player");
 		UnityEngine.GameObject closest = null;
 		float distance = System.Single.PositiveInfinity;
 		UnityEngine.Vector3 position = this.transform.position;
-		int index = 0;
-		UnityEngine.GameObject[] players = ennemies;
-		for (int count = players.Length; index < count; index++)
+		for (int index = 0; index < players.Length; index++)
 		{
 			UnityEngine.Vector3 diff = players[index].transform.position - position;
 			float curDistance = diff.sqrMagnitude;
