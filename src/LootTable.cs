@@ -50,10 +50,6 @@ public class LootTable
 
 	public InventoryItem[] lootArray;
 
-	public LootTable()
-	{
-	}
-
 	public void Start()
 	{
 		// The table is built in Start, so NewLootContent must not run before this. Index i takes
@@ -122,9 +118,5 @@ public class LootTable
 			content[index] = this.lootArray[UnityEngine.Random.Range(0, this.lootArray.Length)];
 		}
 		return content;
-	}
-
-	public void Main()
-	{
 	}
 }

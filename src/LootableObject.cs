@@ -88,8 +88,4 @@ public class LootableObject
 	{
 		this.contentArray = newContentArray;
 	}
-
-	public void Main()
-	{
-	}
 }

@@ -4,10 +4,6 @@ using System;
 public class Reset
 	: UnityEngine.MonoBehaviour
 {
-	public Reset()
-	{
-	}
-
 	public void OnGUI()
 	{
 		if (UnityEngine.GUI.Button(new UnityEngine.Rect(190f, 10f, 100f, 30f), "RESET"))
@@ -15,9 +11,5 @@ public class Reset
 			// Reloads the level that is currently loaded, which restarts every object in it.
 			UnityEngine.Application.LoadLevel(UnityEngine.Application.loadedLevel);
 		}
-	}
-
-	public void Main()
-	{
 	}
 }

@@ -64,8 +64,4 @@ public class StrikeAttack
 		UnityEngine.Gizmos.color = UnityEngine.Color.black;
 		UnityEngine.Gizmos.DrawWireSphere(this.transform.TransformPoint(this.punchPosition), this.punchRadius);
 	}
-
-	public void Main()
-	{
-	}
 }
